@@ -316,6 +316,8 @@ namespace Rollshot
             }
 
             _levelManager.playerActionsCounter++;
+            // The spawn point marker goes once the player leaves it.
+            _levelManager._UIManager.DestroyGroundTarget();
         }
 
         private void Move()

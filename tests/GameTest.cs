@@ -19,6 +19,12 @@ namespace Rollshot.Tests
 
         protected GameTest()
         {
+            Restart();
+        }
+
+        /// <summary>A new start of the program on the same data folder.</summary>
+        protected void Restart()
+        {
             GodManager._ISSAMELEVELRELOAD = false;
             GodManager._ISLEVELMENUNEEDED = false;
             GodManager._NBOFLEVELDEFEATS = 0;
@@ -38,9 +44,22 @@ namespace Rollshot.Tests
             Host.Wait(4f);
         }
 
+        protected static AudioSource Source(string sound)
+            => System.Array.Find(UnityEngine.Object.FindObjectOfType<AudioManager>()._sounds, s => s._name == sound)._source;
+
+        protected static GodManager God => GodManager._managerInstance;
+
         protected static T Get<T>(string name) => Host.Find(name, false).GetComponent<T>();
 
-        protected static Vector3 PlayerPosition => GameObject.FindGameObjectWithTag("Player").transform.position;
+        /// <summary>The player's position on the board (x, z).</summary>
+        protected static Vector3 PlayerSquare
+        {
+            get
+            {
+                Vector3 position = GameObject.FindGameObjectWithTag("Player").transform.position;
+                return new Vector3(position.x, 0, position.z);
+            }
+        }
 
         protected static LevelManager Level => GameObject.FindGameObjectWithTag("LevelContainer").GetComponent<LevelManager>();
 
