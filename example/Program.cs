@@ -70,7 +70,7 @@ namespace Rollshot.Example
             float step = direction == "in" ? 30 : direction == "out" ? -30 : throw new ArgumentException("pinch in|out");
             for (int frame = 1; frame <= 5; frame++)
             {
-                float spread = 100 + step * frame;
+                float spread = (step > 0 ? 100 : 250) + step * frame;
                 Frame(Finger(0, 500 - spread, 500, TouchPhase.Moved, -step), Finger(1, 500 + spread, 500, TouchPhase.Moved, step));
             }
             Wait(0.1f);
