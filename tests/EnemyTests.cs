@@ -37,6 +37,7 @@ namespace Rollshot.Tests
             Host.Swipe("right");
             Assert.False(Player.isAlive);
             Assert.True(Source("enemyShot").isPlaying);
+            Assert.Equal(new Vector3(-1.5f, 1, -0.5f), Host.Find("Blood(Clone)", true).transform.position);
             Assert.Equal(1, GameObject.FindGameObjectWithTag("Player").GetComponent<Animator>().parameters["Die"]);
             Host.Wait(2f);
             Assert.NotNull(Host.Find("LoosePanel", true));

@@ -140,6 +140,11 @@ namespace Rollshot.Tests
             Host.Swipe("up");
             Assert.Equal(new Vector3(-1.5f, 0, 0.5f), PlayerSquare);
             Assert.Equal(0.6f, Source("footstepUp").volume, 3);
+            // Shot with the blood turned off.
+            Host.Swipe("down");
+            Host.Swipe("right");
+            Assert.False(GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerManager>().isAlive);
+            Assert.Null(Host.Find("Blood(Clone)", false));
         }
 
         [Fact]

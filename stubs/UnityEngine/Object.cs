@@ -34,7 +34,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (Component c in Engine.components.ToArray())
+            foreach (Component c in Engine.components)
                 if (c is T found && c.gameObject.activeInHierarchy) return found;
             return null;
         }
@@ -66,6 +66,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (_activeSelf == value) return;
             _activeSelf = value;
             if (value && activeInHierarchy) Engine.AwakePending();
         }
