@@ -17,7 +17,7 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath { get; internal set; } =
-            System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Rollshot");
+            System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Rollshot");
 
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
     }
