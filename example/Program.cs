@@ -81,15 +81,16 @@ namespace Rollshot.Example
         {
             GameObject target = Find(name, true) ?? throw new ArgumentException("no active object " + name);
             EventSystem.current.SetSelectedGameObject(target);
-            target.GetComponent<Button>().OnPointerClick(Pointer(target));
+            (target.GetComponent<Button>() ?? throw new ArgumentException(name + " is no button")).OnPointerClick(Pointer(target));
             Wait(0.1f);
         }
 
         /// <summary>Pointer down on an active pane's EventTrigger.</summary>
         public static void Press(string name)
         {
-            pressed = Find(name, true) ?? throw new ArgumentException("no active object " + name);
-            pressed.GetComponent<EventTrigger>().OnPointerDown(Pointer(pressed));
+            GameObject target = Find(name, true) ?? throw new ArgumentException("no active object " + name);
+            (target.GetComponent<EventTrigger>() ?? throw new ArgumentException(name + " is no pane")).OnPointerDown(Pointer(target));
+            pressed = target;
             Wait(0.1f);
         }
 
@@ -107,20 +108,26 @@ namespace Rollshot.Example
         /// <summary>Sets the value of the Slider on the active object.</summary>
         public static void Set(string name, float value)
         {
-            (Find(name, true) ?? throw new ArgumentException("no active object " + name)).GetComponent<Slider>().value = value;
+            GameObject target = Find(name, true) ?? throw new ArgumentException("no active object " + name);
+            (target.GetComponent<Slider>() ?? throw new ArgumentException(name + " is no slider")).value = value;
         }
 
-        /// <summary>The object's active flag, position and what its UI shows.</summary>
+        /// <summary>The object's active flag, position and what its UI shows, or the state of the sound of that name.</summary>
         public static string Show(string name)
         {
             GameObject o = Find(name, false);
+            if (o == null && UnityEngine.Object.FindObjectOfType<AudioManager>() is AudioManager audio && Array.Find(audio._sounds, s => s._name == name) is Sound sound)
+                return name + ": " + (sound._source.isPlaying ? "playing" : sound._source.isPaused ? "paused" : "stopped") + ", volume " + sound._source.volume.ToString(CultureInfo.InvariantCulture);
             if (o == null) return name + ": not found";
             var text = new StringBuilder(name + ": " + (o.activeInHierarchy ? "active" : "inactive") + " at " + o.transform.position);
-            if (o.GetComponent<Text>() is Text label) text.Append(", text \"" + label.text + "\"");
+            if (o.transform.localScale != Vector3.one) text.Append(", scale " + o.transform.localScale);
+            if (o.GetComponentInChildren<Text>() is Text label) text.Append(", text \"" + label.text + "\"");
             if (o.GetComponent<Image>() is Image image && image.sprite != null) text.Append(", sprite " + image.sprite.name);
             if (o.GetComponent<RawImage>() is RawImage raw && raw.texture != null) text.Append(", texture " + raw.texture.name);
+            if (o.GetComponent<Graphic>() is Graphic graphic && graphic.color.ToString() != Color.white.ToString()) text.Append(", color " + graphic.color);
             if (o.GetComponent<Button>() is Button button) text.Append(button.interactable ? ", interactable" : ", not interactable");
             if (o.GetComponent<Slider>() is Slider slider) text.Append(", value " + slider.value.ToString(CultureInfo.InvariantCulture));
+            if (o.GetComponent<Camera>() is Camera camera) text.Append(", orthographic size " + camera.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture));
             return text.ToString();
         }
 

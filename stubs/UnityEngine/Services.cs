@@ -102,6 +102,9 @@ namespace UnityEngine
 
         public bool isPlaying => playing && !paused;
 
+        /// <summary>Stand-in only, for the host: paused and neither played nor stopped since.</summary>
+        public bool isPaused => paused;
+
         /// <summary>Seconds played since the last Play (frozen while paused).</summary>
         public float time => paused || !playing ? pausedTime : Math.Max(0f, Time.time - startedAt);
 
