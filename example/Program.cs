@@ -79,18 +79,18 @@ namespace Rollshot.Example
         /// <summary>Selects the active object in the EventSystem and clicks its Button.</summary>
         public static void Click(string name)
         {
-            GameObject target = Find(name, true) ?? throw new ArgumentException("no active object " + name);
-            EventSystem.current.SetSelectedGameObject(target);
-            (target.GetComponent<Button>() ?? throw new ArgumentException(name + " is no button")).OnPointerClick(Pointer(target));
+            Button button = Active<Button>(name, "button");
+            EventSystem.current.SetSelectedGameObject(button.gameObject);
+            button.OnPointerClick(Pointer(button.gameObject));
             Wait(0.1f);
         }
 
         /// <summary>Pointer down on an active pane's EventTrigger.</summary>
         public static void Press(string name)
         {
-            GameObject target = Find(name, true) ?? throw new ArgumentException("no active object " + name);
-            (target.GetComponent<EventTrigger>() ?? throw new ArgumentException(name + " is no pane")).OnPointerDown(Pointer(target));
-            pressed = target;
+            EventTrigger trigger = Active<EventTrigger>(name, "pane");
+            trigger.OnPointerDown(Pointer(trigger.gameObject));
+            pressed = trigger.gameObject;
             Wait(0.1f);
         }
 
@@ -108,8 +108,14 @@ namespace Rollshot.Example
         /// <summary>Sets the value of the Slider on the active object.</summary>
         public static void Set(string name, float value)
         {
+            Active<Slider>(name, "slider").value = value;
+        }
+
+        /// <summary>The T of the active object NAME; a missing object or component is an ArgumentException.</summary>
+        static T Active<T>(string name, string kind) where T : Component
+        {
             GameObject target = Find(name, true) ?? throw new ArgumentException("no active object " + name);
-            (target.GetComponent<Slider>() ?? throw new ArgumentException(name + " is no slider")).value = value;
+            return target.GetComponent<T>() ?? throw new ArgumentException(name + " is no " + kind);
         }
 
         /// <summary>The object's active flag, position and what its UI shows, or the state of the sound of that name.</summary>
