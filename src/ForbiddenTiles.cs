@@ -297,7 +297,7 @@ namespace Rollshot {
 
                 // Flags the route when any square on it is unwalkable and holds a Player-tagged
                 // object.
-                if (!node.isWalkable && node.gameObjectOnTile.CompareTag("Player")) {
+                if (!node.isWalkable && node.gameObjectOnTile != null && node.gameObjectOnTile.CompareTag("Player")) {
                     resultPath.isEnemyOnTheFirstPos = true;
                 }
             }
@@ -392,11 +392,12 @@ namespace Rollshot {
         }
 
         /// <summary>
-        /// Grid index of the lower corner. GetSquare subtracts it so that corner maps to [0, 0].
+        /// Grid index of the lower corner, rounded inward as SetMatrixSize does. GetSquare subtracts
+        /// it so that corner maps to [0, 0].
         /// </summary>
         private static void SetOriginSquare() {
             Vector3 gridLowerBoundCoordinates = _renderer.From;
-            _originSquare = new int[2] { Mathf.RoundToInt(gridLowerBoundCoordinates.x), Mathf.RoundToInt(gridLowerBoundCoordinates.z) };
+            _originSquare = new int[2] { Mathf.CeilToInt(gridLowerBoundCoordinates.x), Mathf.CeilToInt(gridLowerBoundCoordinates.z) };
         }
 
         /// <summary>

@@ -199,7 +199,7 @@ namespace Rollshot{
                     _levelsStarsDict[levelNb] = 3;
                     _levelStarsWin = 3;
                 }
-                else if(_playerActionsCounter <= _minPlayerActionsToWin * 1.5){
+                else if(_playerActionsCounter <= (_minPlayerActionsToWin + 3) * 1.5){
                     _levelsStarsDict[levelNb] = 2;
                     _levelStarsWin = 2;
                 }

@@ -1,4 +1,6 @@
 using System.Linq;
+using GridFramework.CustomGrids;
+using GridFramework.Renderers.Rectangular;
 using Rollshot.Example;
 using UnityEngine;
 using Xunit;
@@ -28,6 +30,20 @@ namespace Rollshot.Tests
         }
 
         [Fact]
+        public void ABoardWhoseLowerBoundIsFractionalStartsAtItsFirstWholeCell()
+        {
+            var board = new GameObject("Grid", typeof(RectGrid), typeof(Parallelepiped));
+            Parallelepiped box = board.GetComponent<Parallelepiped>();
+            box.From = new Vector3(-2.7f, 0, -2.7f);
+            box.To = new Vector3(2, 1, 2);
+            ForbiddenTiles.Initialize(board.GetComponent<RectGrid>(), box);
+
+            // Whole cells from -2 to 2 on both axes: the top right one is the last square.
+            ForbiddenTiles.RegisterSquare(new Vector3(1.5f, 0, 1.5f), true);
+            Assert.Equal("Occupied fields are X, free fields are _:\n\nX X X _ \nX X X X \nX X X X \nX X X X \n", ForbiddenTiles.MatrixToString());
+        }
+
+        [Fact]
         public void ShortestPathGoesAroundObstaclesAndStopsAtTheUnreachable()
         {
             PlayLevel(3);
@@ -50,6 +66,11 @@ namespace Rollshot.Tests
             Path closed = ForbiddenTiles.FindShortestPath(colonel, new Vector3(-2.5f, 0, 2.5f));
             Assert.False(closed.isPosReachable);
             Assert.Empty(closed.pathWayPoints);
+
+            // A hole kept as the end square is reached, and not taken for the player.
+            Path toHole = ForbiddenTiles.FindShortestPath(colonel, new Vector3(-0.5f, 0, 1.5f), false, true);
+            Assert.True(toHole.isPosReachable);
+            Assert.False(toHole.isEnemyOnTheFirstPos);
 
             Path same = ForbiddenTiles.FindShortestPath(colonel, colonel, true, true);
             Assert.True(same.isPosReachable);

@@ -68,10 +68,11 @@ namespace Rollshot.Tests
             foreach (string direction in new[] { "up", "up", "down", "down" }) Host.Swipe(direction);
             Host.Tap();
             Host.Wait(2.1f);
-            Assert.Equal(1, Level.levelsStarsWin);
-            Assert.Equal("emptyStar", Get<RawImage>("MiddleStar").texture.name);
+            Assert.Equal(2, Level.levelsStarsWin);
+            Assert.Equal("fullStar", Get<RawImage>("MiddleStar").texture.name);
+            Assert.Equal("emptyStar", Get<RawImage>("RightStar").texture.name);
             var stars = BinarySerialisation.ByteArrayToObject<DictInt>(God.playerData._LevelsStarsBytesArray);
-            Assert.Equal(1, stars[1]);
+            Assert.Equal(2, stars[1]);
 
             Host.Click("Retry");
             Host.Wait(0.5f);
@@ -80,7 +81,8 @@ namespace Rollshot.Tests
             Host.Wait(2.1f);
             Host.Click("Retry");
             Host.Wait(0.5f);
-            foreach (string direction in new[] { "up", "up", "down", "down" }) Host.Swipe(direction);
+            // Eleven actions, each of the Peon's turns off its row.
+            foreach (string direction in new[] { "up", "up", "down", "up", "down", "up", "down", "up", "down", "down" }) Host.Swipe(direction);
             Host.Tap();
             Assert.Equal(1, Level.levelsStarsWin);
             Assert.Equal(3, BinarySerialisation.ByteArrayToObject<DictInt>(God.playerData._LevelsStarsBytesArray)[1]);
